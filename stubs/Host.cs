@@ -28,41 +28,21 @@ namespace Stubs
         public void Error(string message, Exception exception) => Console.WriteLine("Error " + message + " " + exception);
     }
 
-    internal sealed class Operations : IOperationService
+    // Answers the host terminal and restaurant from the arguments, read when the plugin asks for them.
+    internal sealed class Operations : IOperationService, ITerminal, IRestaurant
     {
         private readonly string[] _args;
-        private readonly Guid _terminalId = Guid.NewGuid();
 
         public Operations(string[] args)
         {
             _args = args;
         }
 
-        public ITerminal GetHostTerminal() => new Terminal(_terminalId, _args[1]);
-        public IRestaurant GetHostRestaurant() => new Restaurant(_args[2], _args[3]);
-    }
-
-    internal sealed class Terminal : ITerminal
-    {
-        public Terminal(Guid id, string name)
-        {
-            Id = id;
-            Name = name;
-        }
-
-        public Guid Id { get; }
-        public string Name { get; }
-    }
-
-    internal sealed class Restaurant : IRestaurant
-    {
-        public Restaurant(string name, string departmentCode)
-        {
-            Name = name;
-            DepartmentCode = departmentCode;
-        }
-
-        public string Name { get; }
-        public string DepartmentCode { get; }
+        public Guid Id { get; } = Guid.NewGuid();
+        string ITerminal.Name => _args[1];
+        string IRestaurant.Name => _args[2];
+        public string DepartmentCode => _args[3];
+        public ITerminal GetHostTerminal() => this;
+        public IRestaurant GetHostRestaurant() => this;
     }
 }
