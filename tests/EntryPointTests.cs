@@ -68,12 +68,12 @@ namespace Plugin.Tests
                 logger.Information("i");
                 logger.Warning("w");
                 logger.Debug("d");
-                logger.Fatal("f");
+                logger.Fatal(exception, "f");
             }
             Assert.Equal(new[]
             {
                 ("Error", "e1", exception), ("Error", "e2", null), ("Info", "i", null),
-                ("Warn", "w", null), ("Warn", "d", null), ("Warn", "f", (Exception)null)
+                ("Warn", "w", null), ("Warn", "d", null), ("Error", "f", exception)
             }, _lines);
         }
 

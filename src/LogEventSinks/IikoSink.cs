@@ -17,13 +17,13 @@ namespace Plugin.LogEventSinks
         {
             var message = logEvent.RenderMessage(_formatProvider);
 
-            // Error events keep their exception when one is present; Information maps to Info, and
-            // every other level, including Debug, Verbose and Fatal, is written as Warn.
-            if (logEvent.Level == LogEventLevel.Error && logEvent.Exception != null)
+            // Error and Fatal events are written as Error and keep their exception when one is present;
+            // Information maps to Info, and every other level, including Debug and Verbose, is written as Warn.
+            if (logEvent.Level >= LogEventLevel.Error && logEvent.Exception != null)
             {
                 Resto.Front.Api.PluginContext.Log.Error(message, logEvent.Exception);
             }
-            else if (logEvent.Level == LogEventLevel.Error)
+            else if (logEvent.Level >= LogEventLevel.Error)
             {
                 Resto.Front.Api.PluginContext.Log.Error(message);
             }
