@@ -53,41 +53,41 @@ namespace Plugin
                 .Enrich.WithProperty("SourceName", Consts.SourceName)
                 .Enrich.WithProperty("ReleaseVersion", Consts.ReleaseVersion)
                 .Enrich.WithProperty("ReleaseType", Consts.ReleaseType)
-                .WriteTo.Sentry(item =>
+                .WriteTo.Sentry(options =>
                 {
-                    item.Dsn = Consts.SentryDsn;
+                    options.Dsn = Consts.SentryDsn;
                     // Terminal and restaurant names are also attached as default tags, so every
                     // Sentry event identifies its source.
-                    item.SendDefaultPii = true;
-                    item.StackTraceMode = StackTraceMode.Enhanced;
-                    item.MaxBreadcrumbs = 100;
-                    item.Environment = Consts.ReleaseType;
-                    item.Release = Consts.ReleaseVersion;
+                    options.SendDefaultPii = true;
+                    options.StackTraceMode = StackTraceMode.Enhanced;
+                    options.MaxBreadcrumbs = 100;
+                    options.Environment = Consts.ReleaseType;
+                    options.Release = Consts.ReleaseVersion;
                     // Information and above become breadcrumbs; only Warning and above are sent as
                     // Sentry events, which is why the startup message uses Warning.
-                    item.MinimumBreadcrumbLevel = LogEventLevel.Information;
-                    item.MinimumEventLevel = LogEventLevel.Warning;
+                    options.MinimumBreadcrumbLevel = LogEventLevel.Information;
+                    options.MinimumEventLevel = LogEventLevel.Warning;
                     
-                    item.DefaultTags.Add("ProjectName", Consts.ProjectName);
-                    item.DefaultTags.Add("SourceName", Consts.SourceName);
-                    item.DefaultTags.Add("ReleaseVersion", Consts.ReleaseVersion);
-                    item.DefaultTags.Add("ReleaseType", Consts.ReleaseType);
-                    AddIikoTags(item);
+                    options.DefaultTags.Add("ProjectName", Consts.ProjectName);
+                    options.DefaultTags.Add("SourceName", Consts.SourceName);
+                    options.DefaultTags.Add("ReleaseVersion", Consts.ReleaseVersion);
+                    options.DefaultTags.Add("ReleaseType", Consts.ReleaseType);
+                    AddIikoTags(options);
                 })
                 .WriteTo.IikoSink()
                 .CreateLogger();
         }
 
-        private static void AddIikoTags(Sentry.Serilog.SentrySerilogOptions item)
+        private static void AddIikoTags(Sentry.Serilog.SentrySerilogOptions options)
         {
             // Host terminal and restaurant are read once, when the logger is built, so the tags
             // keep these startup values.
             var hostTerminal = PluginContext.Operations.GetHostTerminal();
-            item.DefaultTags.Add("TerminalId", hostTerminal.Id.ToString());
-            item.DefaultTags.Add("TerminalName", hostTerminal.Name);
+            options.DefaultTags.Add("TerminalId", hostTerminal.Id.ToString());
+            options.DefaultTags.Add("TerminalName", hostTerminal.Name);
             var hostRestaurant = PluginContext.Operations.GetHostRestaurant();
-            item.DefaultTags.Add("RestaurantName", hostRestaurant.Name);
-            item.DefaultTags.Add("DepartmentCode", hostRestaurant.DepartmentCode);
+            options.DefaultTags.Add("RestaurantName", hostRestaurant.Name);
+            options.DefaultTags.Add("DepartmentCode", hostRestaurant.DepartmentCode);
         }
 
         public void Dispose()
